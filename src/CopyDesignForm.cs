@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
-using Siemens.SAM.Presentation.CopyDesign;
 using System.Drawing;
 
 namespace CopyDesign
