@@ -48,7 +48,7 @@ namespace CopyDesign
 		public bool Exist(string fileName)
 		{
 			// The file name is put in as is, with no quotes added.
-			string result = m_module.Substitute("exist(" + fileName + ")");
+			string result = m_module.Substitute("#(==exist(" + fileName + "))");
 			return ConvertToBool(result);
 		}
 
