@@ -19,8 +19,11 @@ static class Program
         Console.WriteLine("return code: " + code);
         foreach (string prompt in host.Prompts)
             Console.WriteLine("prompt received: " + prompt);
-        Console.WriteLine("returned string:");
-        Console.WriteLine(module.Substitute("#( ___ReturnString)"));
+        if (code == 0)
+        {
+            Console.WriteLine("returned string:");
+            Console.WriteLine(module.Substitute("#( ___ReturnString)"));
+        }
         return code;
     }
 }

@@ -237,7 +237,19 @@ namespace DevExpress.XtraEditors
     /// <summary>The text editor, with a button when its item is a button edit.</summary>
     internal class TextEditor : BaseEdit
     {
-        internal readonly TextBox Box = new TextBox { Dock = DockStyle.Fill, BorderStyle = BorderStyle.None };
+        internal readonly TextBox Box = new EditBox { Dock = DockStyle.Fill, BorderStyle = BorderStyle.None };
+
+        /// <summary>Keeps Enter and Escape for the editor, so the grid and the form do not take them.</summary>
+        private class EditBox : TextBox
+        {
+            protected override bool IsInputKey(Keys keyData)
+            {
+                return keyData == Keys.Enter || keyData == Keys.Escape || base.IsInputKey(keyData);
+            }
+        }
+
+        /// <summary>What pressing the button does; the tree list sets it.</summary>
+        internal Action Pressed;
 
         public TextEditor(RepositoryItemTextEdit item, string text, bool readOnly)
         {
@@ -248,7 +260,7 @@ namespace DevExpress.XtraEditors
             if (buttonItem != null)
             {
                 Button button = new Button { Dock = DockStyle.Right, Width = 22, Text = "..." };
-                button.Click += delegate { buttonItem.RaiseButtonClick(this); };
+                button.Click += delegate { Pressed(); };
                 Controls.Add(button);
                 Box.Visible = buttonItem.TextEditStyle != TextEditStyles.HideTextEditor;
             }

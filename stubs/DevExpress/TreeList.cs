@@ -363,8 +363,8 @@ namespace DevExpress.XtraTreeList
             m_rows.Clear();
             AddShown(m_roots);
             m_grid.Rows.Clear();
-            if (m_rows.Count > 0)
-                m_grid.Rows.Add(m_rows.Count);
+            foreach (TreeListNode node in m_rows)
+                m_grid.Rows.Add(node.Values);
             int focused = m_rows.IndexOf(m_focusedNode);
             if (focused >= 0)
                 m_grid.CurrentCell = m_grid.Rows[focused].Cells[column];
@@ -372,11 +372,15 @@ namespace DevExpress.XtraTreeList
             SetFocused(m_grid.CurrentRow == null ? null : m_rows[m_grid.CurrentRow.Index]);
         }
 
+        /// <summary>Shows the node's values and images again where its row is shown.</summary>
         internal void InvalidateNode(TreeListNode node)
         {
             int row = m_rows.IndexOf(node);
-            if (row >= 0)
-                m_grid.InvalidateRow(row);
+            if (row < 0)
+                return;
+            for (int column = 0; column < node.Values.Length; column++)
+                m_grid.Rows[row].Cells[column].Value = node.Values[column];
+            m_grid.InvalidateRow(row);
         }
 
         private void SetFocused(TreeListNode node)
@@ -429,7 +433,7 @@ namespace DevExpress.XtraTreeList
                 return;
             TreeListColumn column = m_columns[e.ColumnIndex];
             Rectangle bounds = e.CellBounds;
-            bool selected = e.RowIndex >= 0 && m_grid.Rows[e.RowIndex].Selected;
+            bool selected = e.RowIndex >= 0 && m_grid.CurrentCell != null && m_grid.CurrentCell.RowIndex == e.RowIndex;
             if (e.RowIndex < 0)
                 e.PaintBackground(e.ClipBounds, false);
             else
@@ -504,18 +508,19 @@ namespace DevExpress.XtraTreeList
             else if (hit.HitInfoType == HitInfoType.StateImage && StateImageClick != null)
                 StateImageClick(this, new NodeClickEventArgs(hit.Node));
             else if (hit.HitInfoType == HitInfoType.Cell && e.ColumnIndex > 0)
-                ShowEditor();
+                ShowEditor(e.X >= cell.Width - 20);
         }
 
         private void Grid_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.F2)
-                ShowEditor();
+                ShowEditor(false);
         }
 
         /// <summary>Opens the focused cell's editor unless the column or ShowingEditor refuses it:
-        /// a check editor toggles at once, a text or button editor opens over the cell.</summary>
-        private void ShowEditor()
+        /// a check editor toggles at once, a text or button editor opens over the cell, and a
+        /// click on a button editor's button presses it.</summary>
+        private void ShowEditor(bool onButton)
         {
             TreeListNode node = m_focusedNode;
             TreeListColumn column = FocusedColumn;
@@ -560,6 +565,17 @@ namespace DevExpress.XtraTreeList
             m_activeEditor = textEditor;
             m_grid.Controls.Add(textEditor);
             textEditor.Box.Focus();
+            RepositoryItemButtonEdit buttonItem = textItem as RepositoryItemButtonEdit;
+            if (buttonItem == null)
+                return;
+            textEditor.Pressed = delegate
+            {
+                buttonItem.RaiseButtonClick(textEditor);
+                if (!textEditor.Box.Visible)
+                    CloseEditor(false);
+            };
+            if (onButton)
+                textEditor.Pressed();
         }
 
         /// <summary>Closes the open editor; a committed value passes EditValueChanging first.</summary>
