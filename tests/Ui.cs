@@ -25,3 +25,27 @@ static class Ui
         timer.Start();
     }
 }
+
+/// <summary>Works the Copy Design form that the start shows modally: one step per tick, while no
+/// other dialog is open over it.</summary>
+static class Script
+{
+    public static void OnDialog(params System.Action<FormDriver>[] steps)
+    {
+        int next = 0;
+        Timer timer = new Timer { Interval = 400 };
+        timer.Tick += delegate
+        {
+            CopyDesign.CopyDesignForm form = Application.OpenForms.OfType<CopyDesign.CopyDesignForm>().FirstOrDefault(f => f.Visible);
+            if (form == null || Application.OpenForms.Count > 1)
+                return;
+            if (next == steps.Length)
+            {
+                timer.Dispose();
+                return;
+            }
+            steps[next++](new FormDriver(form, false));
+        };
+        timer.Start();
+    }
+}
