@@ -196,7 +196,7 @@ namespace DevExpress.XtraTreeList
     /// <summary>The tree list: one grid row per shown node, in tree order.</summary>
     public class TreeList : Control, ISupportInitialize
     {
-        private const int Indent = 16, ImageWidth = 18;
+        private const int Indent = 16, ImageWidth = 18, ButtonWidth = 20;
         private readonly DataGridView m_grid;
         private readonly TreeListColumnCollection m_columns;
         private readonly List<RepositoryItem> m_repositoryItems = new List<RepositoryItem>();
@@ -476,7 +476,6 @@ namespace DevExpress.XtraTreeList
                     e.Graphics.DrawImage(SelectImageList.Images[node.ImageIndex], x, imageY, 16, 16);
                 x += ImageWidth;
             }
-            RepositoryItem editor = EditorFor(node, column);
             if (value is bool)
             {
                 ControlPaint.DrawCheckBox(e.Graphics, bounds.X + (bounds.Width - 13) / 2, bounds.Y + (bounds.Height - 13) / 2, 13, 13,
@@ -485,11 +484,11 @@ namespace DevExpress.XtraTreeList
                 return;
             }
             int textWidth = bounds.Right - x;
-            if (editor is RepositoryItemButtonEdit)
+            if (EditorFor(node, column) is RepositoryItemButtonEdit)
             {
-                Rectangle button = new Rectangle(bounds.Right - 20, bounds.Y + 1, 19, bounds.Height - 3);
+                Rectangle button = new Rectangle(bounds.Right - ButtonWidth, bounds.Y + 1, ButtonWidth - 1, bounds.Height - 3);
                 ButtonRenderer.DrawButton(e.Graphics, button, "...", e.CellStyle.Font, false, System.Windows.Forms.VisualStyles.PushButtonState.Normal);
-                textWidth -= 20;
+                textWidth -= ButtonWidth;
             }
             TextRenderer.DrawText(e.Graphics, Convert.ToString(value), e.CellStyle.Font, new Rectangle(x, bounds.Y, Math.Max(0, textWidth), bounds.Height), foreColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             e.Handled = true;
@@ -508,7 +507,7 @@ namespace DevExpress.XtraTreeList
             else if (hit.HitInfoType == HitInfoType.StateImage && StateImageClick != null)
                 StateImageClick(this, new NodeClickEventArgs(hit.Node));
             else if (hit.HitInfoType == HitInfoType.Cell && e.ColumnIndex > 0)
-                ShowEditor(e.X >= cell.Width - 20);
+                ShowEditor(e.X >= cell.Width - ButtonWidth);
         }
 
         private void Grid_KeyDown(object sender, KeyEventArgs e)
