@@ -64,9 +64,9 @@ public class DialogTests
         using (Dialog d = new Dialog())
         {
             FieldInfo shown = typeof(ToolTipController).GetField("m_shownText", BindingFlags.NonPublic | BindingFlags.Instance);
-            d.X(string.Format("mousemove {0} {1}", d.StateIconPoint("ASM-1100").X, d.StateIconPoint("ASM-1100").Y));
+            d.HoverStateIcon("ASM-1100");
             Assert.Equal("Status: Reuse\nA click makes it: Copy", shown.GetValue(d.Tree.ToolTipController));
-            d.X(string.Format("mousemove {0} {1}", d.StateIconPoint("PRT-1610").X, d.StateIconPoint("PRT-1610").Y));
+            d.HoverStateIcon("PRT-1610");
             Assert.Equal("Status: Reuse", shown.GetValue(d.Tree.ToolTipController));
         }
     }
@@ -213,7 +213,7 @@ public class DialogTests
         using (Dialog d = new Dialog())
         {
             d.ClickCell("ASM-1100", 4);
-            Assert.Equal("ASM-1100", d.Tree.FocusedNode.Tag is CopyDesign.OperationNode ? ((CopyDesign.OperationNode)d.Tree.FocusedNode.Tag).Ident : null);
+            Assert.Equal("ASM-1100", ((CopyDesign.OperationNode)d.Tree.FocusedNode.Tag).Ident);
             Assert.Null(d.Control<PictureBox>("m_thumbnailPicBox").BackgroundImage);
         }
     }

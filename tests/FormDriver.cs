@@ -119,6 +119,12 @@ public class FormDriver
 
     public void ClickStateIcon(string ident, bool ctrl = false) { Click(StateIconPoint(ident), 1, ctrl); }
 
+    public void HoverStateIcon(string ident)
+    {
+        Point icon = StateIconPoint(ident);
+        X(string.Format("mousemove {0} {1}", icon.X, icon.Y));
+    }
+
     /// <summary>Opens the row's context menu and picks the item at this place (disabled ones count).</summary>
     public void Menu(string ident, int place)
     {
