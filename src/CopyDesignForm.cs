@@ -200,7 +200,7 @@ namespace CopyDesign
             resources.ApplyResources(this.m_helpButton, "m_helpButton");
             this.m_helpButton.Name = "m_helpButton";
             this.m_helpButton.UseVisualStyleBackColor = true;
-            this.m_helpButton.MouseClick += new System.Windows.Forms.MouseEventHandler(this.m_helpButton_MouseClick);
+            this.m_helpButton.Click += new System.EventHandler(this.m_helpButton_MouseClick);
             // 
             // m_cancelButton
             // 
@@ -606,7 +606,7 @@ namespace CopyDesign
             m_removeProjectButton.Enabled = false;
         }
 
-        private void m_helpButton_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void m_helpButton_MouseClick(object sender, System.EventArgs e)
         {
             m_resMgr.ShowUserHelpDocumentation();
         }
@@ -632,7 +632,10 @@ namespace CopyDesign
         /// </summary>
         private bool DisplayThumbnail(OperationNode opNode)
         {
+            Image oldImage = m_thumbnailPicBox.BackgroundImage;
             m_thumbnailPicBox.BackgroundImage = null;
+            if (oldImage != null)
+                oldImage.Dispose();
 
             if (opNode == null)
                 return false;

@@ -256,14 +256,14 @@ namespace CopyDesign
                 // Column 2 is the dialog checkbox. Its changes reach the owner through
                 // DialogCheckBoxChecked, so they are not reported a second time as a cell value
                 // change.
-                if (m_foucedColumn.AbsoluteIndex == 2)
+                if (e.Column.AbsoluteIndex == 2)
                 {
                     return;
                 }
 
-                // The field name comes from the focused column, not from e.Column. A change is
-                // reported for whichever column has focus when the event fires.
-                ChangeCellValue(opNode, m_foucedColumn.FieldName, e.Value);
+                // The field name comes from the column whose value changed, which need not be
+                // the focused one.
+                ChangeCellValue(opNode, e.Column.FieldName, e.Value);
             }
         }
 
