@@ -200,7 +200,7 @@ namespace CopyDesign
             resources.ApplyResources(this.m_helpButton, "m_helpButton");
             this.m_helpButton.Name = "m_helpButton";
             this.m_helpButton.UseVisualStyleBackColor = true;
-            this.m_helpButton.Click += new System.EventHandler(this.m_helpButton_MouseClick);
+            this.m_helpButton.Click += new System.EventHandler(this.m_helpButton_Click);
             // 
             // m_cancelButton
             // 
@@ -606,7 +606,7 @@ namespace CopyDesign
             m_removeProjectButton.Enabled = false;
         }
 
-        private void m_helpButton_MouseClick(object sender, System.EventArgs e)
+        private void m_helpButton_Click(object sender, System.EventArgs e)
         {
             m_resMgr.ShowUserHelpDocumentation();
         }
