@@ -79,7 +79,7 @@ namespace CopyDesign
         #region Private Member Varibales
         private OperationNode m_rootNode;
         private Dictionary<string, OperationNode> m_dataResource;
-        private TreeListColumn m_foucedColumn;
+        private TreeListColumn m_focusedColumn;
         private bool m_bShowItemSelection = false;
         private IResourceManager m_resMgr;
         private Dictionary<OperationType, string> m_statusTextList;
@@ -169,12 +169,12 @@ namespace CopyDesign
             this.m_treeList.TabIndex = 0;
             this.m_treeList.ToolTipController = this.m_toolTipController;
             this.m_treeList.CustomNodeCellEdit += new DevExpress.XtraTreeList.GetCustomNodeCellEditEventHandler(this.m_treeList_CustomNodeCellEdit);
-            this.m_treeList.StateImageClick += new DevExpress.XtraTreeList.NodeClickEventHandler(this.m_treeView_StateImageClick);
+            this.m_treeList.StateImageClick += new DevExpress.XtraTreeList.NodeClickEventHandler(this.m_treeList_StateImageClick);
             this.m_treeList.FocusedNodeChanged += new DevExpress.XtraTreeList.FocusedNodeChangedEventHandler(this.m_treeList_FocusedNodeChanged);
             this.m_treeList.BeforeCollapse += new DevExpress.XtraTreeList.BeforeCollapseEventHandler(this.m_treeList_BeforeCollapse);
             this.m_treeList.MouseClick += new System.Windows.Forms.MouseEventHandler(this.m_treeList_MouseClick);
             this.m_treeList.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.m_treeList_KeyPress);
-            this.m_treeList.BeforeExpand += new DevExpress.XtraTreeList.BeforeExpandEventHandler(this.m_treeView_BeforeExpand);
+            this.m_treeList.BeforeExpand += new DevExpress.XtraTreeList.BeforeExpandEventHandler(this.m_treeList_BeforeExpand);
             this.m_treeList.CellValueChanged += new DevExpress.XtraTreeList.CellValueChangedEventHandler(this.m_treeList_CellValueChanged);
             this.m_treeList.CustomDrawColumnHeader += new DevExpress.XtraTreeList.CustomDrawColumnHeaderEventHandler(this.m_treeList_CustomDrawColumnHeader);
             this.m_treeList.ShowingEditor += new System.ComponentModel.CancelEventHandler(this.m_treeList_ShowingEditor);            

@@ -149,7 +149,7 @@ namespace CopyDesign
             m_newEntryDialogCheckEdit.Appearance.BackColor = m_dialogCheckColumn.AppearanceHeader.BackColor;
         }
 
-        private void m_treeView_BeforeExpand(object sender, BeforeExpandEventArgs e)
+        private void m_treeList_BeforeExpand(object sender, BeforeExpandEventArgs e)
         {
             // Expanding is refused when the mouse is over any column but the first. This keeps
             // clicks in editable cells from toggling the node. When the control is hidden, or the
@@ -185,9 +185,9 @@ namespace CopyDesign
             e.CanCollapse = true;
         }
 
-        //10.Like a cascaded checkbox
+        //Like a cascaded checkbox
         //when a parent node's checkbox is checked, all node's conresponding checkboxes will be checked
-        private void m_treeView_StateImageClick(object sender, NodeClickEventArgs e)
+        private void m_treeList_StateImageClick(object sender, NodeClickEventArgs e)
         {
             if (e.Node.Tag != null)
             {
@@ -234,7 +234,7 @@ namespace CopyDesign
             // during item selection. It is enabled again even when no handler is called.
             ParentForm.Enabled = false;
 
-            m_foucedColumn = m_treeList.FocusedColumn;
+            m_focusedColumn = m_treeList.FocusedColumn;
             OperationNode opNode = m_treeList.FocusedNode.Tag as OperationNode;
             // Items can only be assigned to nodes marked Copy.
             if (opNode != null && AssignItem != null && opNode.OperationType == OperationType.Copy)
@@ -249,7 +249,7 @@ namespace CopyDesign
         private void m_treeList_CellValueChanged(object sender, CellValueChangedEventArgs e)
         {
             OperationNode opNode = e.Node.Tag as OperationNode;
-            m_foucedColumn = m_treeList.FocusedColumn;
+            m_focusedColumn = m_treeList.FocusedColumn;
 
             if (ChangeCellValue != null && opNode != null && e.Value != null)
             {
