@@ -293,7 +293,7 @@ namespace CopyDesign
             resources.ApplyResources(this.m_keyGenApplyButton, "m_keyGenApplyButton");
             this.m_keyGenApplyButton.Name = "m_keyGenApplyButton";
             this.m_keyGenApplyButton.UseVisualStyleBackColor = true;
-            this.m_keyGenApplyButton.Click += new System.EventHandler(this.m_KenGenApplyButton_Click);
+            this.m_keyGenApplyButton.Click += new System.EventHandler(this.m_keyGenApplyButton_Click);
             // 
             // m_keyGenerationGroupBox
             // 
@@ -467,7 +467,7 @@ namespace CopyDesign
         /// </summary>
         private void m_okButton_Click(object sender, System.EventArgs e)
         {
-            string msg = string.Empty;
+            string msg;
             m_dataHandler.CheckCopyDesignItemMandatory(out msg);
 
             if (msg == string.Empty)
@@ -515,7 +515,7 @@ namespace CopyDesign
         /// The Apply button is disabled after use. It is enabled again by the next radio change or
         /// by a manual NewDocNo edit (see SetKeyApplyButtonEnabled).
         /// </summary>
-        private void m_KenGenApplyButton_Click(object sender, System.EventArgs e)
+        private void m_keyGenApplyButton_Click(object sender, System.EventArgs e)
         {
             if (ApplyAllKeys != null)
             {
@@ -897,7 +897,7 @@ namespace CopyDesign
 
             public static System.Drawing.Image PictureDispToImage(stdole.IPictureDisp pictureDisp)
             {
-                return (System.Drawing.Image)GetPictureFromIPicture(pictureDisp);
+                return GetPictureFromIPicture(pictureDisp);
             }
         }
         #endregion
