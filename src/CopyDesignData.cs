@@ -160,7 +160,7 @@ namespace CopyDesign
             // allowed); any other substitution result throws FormatException here.
             m_bIsEasy = Convert.ToBoolean(strValue);
             //缓存所有节点
-            CollectionAllNodes(rootNode);
+            CollectAllNodes(rootNode);
 
             // Runs only after all nodes are cached, so key generation and status lookups can find
             // the root's parents and children.
@@ -448,14 +448,14 @@ namespace CopyDesign
                 Element selElem = new Element(selAimKeyVar.Value, ident);
                 if (ident.Length > 0)
                 {
-                    // Assumes the node is a DocumentNode; otherwise eduNode is null and the next
+                    // Assumes the node is a DocumentNode; otherwise docNode is null and the next
                     // line throws.
-                    DocumentNode eduNode = node as DocumentNode;
-                    eduNode.Item = selElem;
-                    m_relatedChangeNodes.Add(eduNode);
+                    DocumentNode docNode = node as DocumentNode;
+                    docNode.Item = selElem;
+                    m_relatedChangeNodes.Add(docNode);
 
                     //递归往父文件添加部件关联
-                    AssignItemtoDocumentation(selElem, eduNode);
+                    AssignItemtoDocumentation(selElem, docNode);
 
                     DataModelEventManager.DataEventManager.FireUpdateNodes(m_relatedChangeNodes);
 
@@ -471,19 +471,19 @@ namespace CopyDesign
         /// <param name="node"></param>
         public void RemoveItem(OperationNode node)
         {
-            DocumentNode eduNode = node as DocumentNode;
+            DocumentNode docNode = node as DocumentNode;
 
             // The simple edition keeps the part as a plain ItemNumber; the full edition keeps an
             // Element.
             if (m_bIsEasy)
             {
-                eduNode.ItemNumber = string.Empty;
+                docNode.ItemNumber = string.Empty;
             }
             else
             {
-                eduNode.Item = null;
+                docNode.Item = null;
             }
-            m_relatedChangeNodes.Add(eduNode);
+            m_relatedChangeNodes.Add(docNode);
             DataModelEventManager.DataEventManager.FireUpdateNodes(m_relatedChangeNodes);
         }
 
@@ -698,7 +698,7 @@ namespace CopyDesign
         /// 缓存所有节点信息
         /// </summary>
         /// <param name="node"></param>
-        private void CollectionAllNodes(DocumentNode node)
+        private void CollectAllNodes(DocumentNode node)
         {
             // The cache is keyed by AimKey, so a node reached by several paths is stored once, as
             // the first instance met.
@@ -737,7 +737,7 @@ namespace CopyDesign
 
 
                     //递归调用
-                    CollectionAllNodes(childNode);
+                    CollectAllNodes(childNode);
                 }
             }
             #endregion
@@ -1063,12 +1063,10 @@ namespace CopyDesign
                         }
                     }
 
-                    {
-                        // UpdateNodeFields ignores fixed-status parents, but the walk still goes
-                        // on up through them.
-                        UpdateNodeFields(opParentNode, opType); ;
-                        ChangeParentsDrawingDocStatus(opParentNode);
-                    }
+                    // UpdateNodeFields ignores fixed-status parents, but the walk still goes
+                    // on up through them.
+                    UpdateNodeFields(opParentNode, opType);
+                    ChangeParentsDrawingDocStatus(opParentNode);
                 }
             }
         }
@@ -1212,8 +1210,7 @@ namespace CopyDesign
         /// <returns></returns>
         private bool CheckIfHasExcludeChild(OperationNode opNode)
         {
-            // Despite its name, this flag means "an excluded child was found".
-            bool bIsCopy =false;
+            bool bHasExcludeChild =false;
             foreach (OperationNode childNode in opNode.Children)
             {
                 if (m_DataResource.ContainsKey(childNode.AimKey))
@@ -1221,12 +1218,12 @@ namespace CopyDesign
                     OperationNode opChildNode = m_DataResource[childNode.AimKey];
                     if (opChildNode.OperationType == OperationType.Exclude)
                     {
-                        bIsCopy = true;
+                        bHasExcludeChild = true;
                         break;
                     }
                 }
             }
-            return bIsCopy;
+            return bHasExcludeChild;
         }
 
         /// <summary>
