@@ -150,8 +150,8 @@ namespace CopyDesign
 
             if (fieldsInfo.FieldsValue.ContainsKey(field))
             {
-                string type = string.Format(textTag, field, fieldsInfo.FieldsValue[field]);
-                m_wrapper.NetModule.CallFunction("___DeleteTempKey", type);
+                string tempKey = string.Format(textTag, field, fieldsInfo.FieldsValue[field]);
+                m_wrapper.NetModule.CallFunction("___DeleteTempKey", tempKey);
             }
 
             fieldsInfo.FieldsValue.Remove(field);
@@ -202,8 +202,8 @@ namespace CopyDesign
             // Each recorded temporary key is deleted in the host before the node entry is removed.
             foreach (string field in fieldsInfo.FieldsValue.Keys)
             {
-                string KeyGenerationType = string.Format(cm, field, fieldsInfo.FieldsValue[field]);
-                m_wrapper.NetModule.CallFunction("___DeleteTempKey", KeyGenerationType);
+                string tempKey = string.Format(cm, field, fieldsInfo.FieldsValue[field]);
+                m_wrapper.NetModule.CallFunction("___DeleteTempKey", tempKey);
             }
             m_NewGenFieldsList.Remove(strAimkey);
         }
@@ -358,11 +358,9 @@ namespace CopyDesign
         public string CallKeyGeneration(OperationNode node, string field, string fieldValue)
         {
             //Create Recordbuffer
-            DateTime dt1;
-            dt1 = DateTime.UtcNow;
             // The buffer is named from the UTC time down to fractions of a second; two calls
             // within the same tick would get the same name.
-            string recbufName = dt1.ToString("yyMMddHHmmssfffff");
+            string recbufName = DateTime.UtcNow.ToString("yyMMddHHmmssfffff");
 
             this.NetWrapper.NetModule.CallFunction("___RecordBuffer", "create " + recbufName);
 

@@ -54,20 +54,16 @@ namespace CopyDesign
 
         public string KeepStatus()
         {
-            string result = string.Empty;
             // The host function leaves its result in the return string, which is read right after,
             // so the two calls must stay in this order.
             m_module.CallFunction("CopyDesignKeepStatus", "");
-            result = m_module.Substitute("#( ___ReturnString)");
-            return result;
+            return m_module.Substitute("#( ___ReturnString)");
         }
 
         public string IsRelatedDrawingDoc()
         {
-            string result = string.Empty;
             m_module.CallFunction("IsRelatedDrawingDoc", "");
-            result = m_module.Substitute("#( ___ReturnString)");
-            return result;
+            return m_module.Substitute("#( ___ReturnString)");
         }
 
         public string GetFieldNumber(string fieldName)
@@ -79,8 +75,7 @@ namespace CopyDesign
         {
             // Keygen form without a key type; the trailing space before the closing parenthesis is
             // part of the command.
-            string textTag = "#(Keygen {0}=\"{1}\" ";
-            textTag += ")";
+            string textTag = "#(Keygen {0}=\"{1}\" )";
             string cm = string.Format(textTag, genField, startValue);
             return m_module.Substitute(cm);
         }
